@@ -222,6 +222,7 @@ namespace SelbeRio.Interface.UI
             }
 
             MusicVolumeSlider.onValueChanged.RemoveAllListeners();
+            MusicVolumeSlider.value = Settings.backgroundVolume;
             SFXVolumeSlider.value = Settings.sfxVolume;
             VoiceVolumeSlider.value = Settings.voiceVolume;
             MouseEventProccessor.Instance.captureEvents = false;

@@ -1,4 +1,5 @@
 using SelbeRio.Common.Logging;
+using SelbeRio.Data;
 using SelbeRio.Interface.DRM.Code.Activation;
 using SelbeRio.Interface.DRM.Code.IDProviders;
 using SelbeRio.Interface.DRM.Common;

@@ -1,0 +1,10 @@
+namespace SelbeRio.Interface
+{
+    public interface ILoadingScreen
+    {
+        /// <summary>
+        /// Stops the screen's running fades.
+        /// </summary>
+        void CleanupTweens();
+    }
+}
