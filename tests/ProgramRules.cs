@@ -37,6 +37,47 @@ public class ProgramRules : InProcess
     }
 
     [Fact]
+    public void The_loading_screen_fades_its_text_in_until_cleaned_up_and_goes_with_the_next_scene()
+    {
+        Start("Interface");
+        var screen = SelbeRio.Interface.Navigation.Navigator.getInstance().ShowLoadingScreenTillNextScene();
+        var text = Host.Find("LoadingScreen").GetComponent<TextMeshPro>();
+        Assert.Equal("Vă rugăm să așteptați!\nSe verifică fișierele...", text.text);
+        Host.Frame();
+        Host.Frame();
+        float alpha = text.color.a;
+        Assert.InRange(alpha, 0.01f, 0.99f);
+        screen.CleanupTweens();
+        Host.Frame();
+        Assert.Equal(alpha, text.color.a);
+
+        SceneManager.LoadScene("Interface");
+        Host.Frame();
+        Assert.Null(Host.Find("LoadingScreen"));
+    }
+
+    [Fact]
+    public void A_key_being_checked_locks_the_field_and_the_button_until_the_answer()
+    {
+        Start("Interface");
+        Commands.Run("click buyButton");
+        Commands.Run("click showActivate");
+        Commands.Run("type codeField ABCDE-12345");
+        Host.Pointer = Host.Find("activate").transform.position;
+        Host.PointerHeld = true;
+        Host.Frame();
+        Host.PointerHeld = false;
+        Host.Frame();
+        var field = Host.Find("codeField").GetComponent<TMP_InputField>();
+        Assert.False(field.interactable);
+        Assert.False(Host.Find("activate").GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.StartsWith("Se verifică cheia de licență.", Host.Find("activateErrorText").GetComponent<TMP_Text>().text);
+
+        Host.Run(0.5f);
+        Assert.True(field.interactable);
+    }
+
+    [Fact]
     public void An_ownership_change_reloads_the_licence_check_once()
     {
         Start("Interface");

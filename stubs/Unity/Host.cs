@@ -63,7 +63,7 @@ namespace UnityEngine
         /// </summary>
         public static void Start(string firstScene, Assembly scripts)
         {
-            foreach (var go in objects.Where(o => o.transform.parent == null).ToArray())
+            foreach (var go in Roots)
                 Object.Destroy(go);
             invokes.Clear();
             routines.Clear();
