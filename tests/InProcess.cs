@@ -34,5 +34,13 @@ public abstract class InProcess : IDisposable
         Host.Frame();
     }
 
+    /// <summary>Runs frames until the condition holds, for ten seconds at most: an answer from a
+    /// background thread waits for a free thread of the pool, which these tests keep busy.</summary>
+    protected static void RunUntil(Func<bool> condition)
+    {
+        for (int i = 0; i < 100 && !condition(); i++)
+            Host.Run(0.1f);
+    }
+
     public void Dispose() => Console.SetOut(console);
 }

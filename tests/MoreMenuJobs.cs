@@ -15,7 +15,7 @@ public class MoreMenuJobs
         File.WriteAllText(example.Updates, "{\"101\": \"1.2.0\"}");
         example.Run();
 
-        var yes = example.Run("show", "click messageYes", "show");
+        var yes = example.Run("wait 1", "show", "click messageYes", "show");
         var shows = Example.Shows(yes);
         Assert.Contains("messageText: \"Este disponibilă o versiune nouă (1.2.0).", shows[0]);
         Assert.DoesNotContain("closeButton", shows[0]);

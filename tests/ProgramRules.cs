@@ -27,7 +27,7 @@ public class ProgramRules : InProcess
         Start("DRM");
         Assert.Contains("\"Text\":\"Vă rugăm să așteptați!\\nSe verifică fișierele...\"", Output.ToString());
 
-        Host.Run(1);
+        RunUntil(() => SceneManager.GetActiveScene().name == "Interface");
         Assert.Equal("Interface", SceneManager.GetActiveScene().name);
         Assert.Null(Host.Find("LoadingScreen"));
         Assert.Contains("[DRM] Activation not confirmed: Licence server stand-in", Output.ToString());
@@ -73,7 +73,7 @@ public class ProgramRules : InProcess
         Assert.False(Host.Find("activate").GetComponent<UnityEngine.UI.Button>().interactable);
         Assert.StartsWith("Se verifică cheia de licență.", Host.Find("activateErrorText").GetComponent<TMP_Text>().text);
 
-        Host.Run(0.5f);
+        RunUntil(() => field.interactable);
         Assert.True(field.interactable);
     }
 
