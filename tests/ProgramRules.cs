@@ -135,6 +135,33 @@ public class ProgramRules : InProcess
     }
 
     [Fact]
+    public void Movies_that_fail_twice_in_a_row_move_on_and_skip_the_intro_until_one_plays()
+    {
+        Host.Scenes["cap1game1"] = () => { };
+        Start("Interface");
+        void Play(string movie)
+        {
+            MovieConfig.Create(movie, "cap1game1", "", true, true, false, false, false, MovieConfig.MovieType.BUILD_IN_RESOURCES, false);
+            NavigationEventSystem.getInstance().dispatchNavivigationStartEvent(new NavigationEventParams(
+                NavigationEventParams.EventType.START, NavigationEventParams.NavigationTargetType.MOVIE, ""));
+            Host.Run(0.2f);
+        }
+
+        Play("lipsa.mp4");
+        Assert.Equal("cap1game1", SceneManager.GetActiveScene().name);
+        Assert.False(FullscreenPlayer.VideoPlayerRepeatedFail);
+        Play("lipsa.mp4");
+        Assert.True(FullscreenPlayer.VideoPlayerRepeatedFail);
+        SaveDataManager.getInstance().playedIntro = false;
+        SceneManager.LoadScene("Interface");
+        Host.Run(0.2f);
+        Assert.DoesNotContain("Video: playing intro", Output.ToString());
+
+        Play("c1o1g.mp4");
+        Assert.False(FullscreenPlayer.VideoPlayerRepeatedFail);
+    }
+
+    [Fact]
     public void The_message_box_answers_once_each_way_and_its_countdown_answers_no_at_0()
     {
         Start("Interface");

@@ -40,7 +40,7 @@ namespace UnityEngine
 
         /// <summary>Scene layouts by name: each makes the scene's objects.</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
-        public static float FrameSeconds = 0.05f;
+        private const float FrameSeconds = 0.05f;
         public static Vector2 Pointer = new Vector2(-1000, -1000);
         public static bool PointerHeld;
         public static bool Quit { get; internal set; }
