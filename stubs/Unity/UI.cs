@@ -73,11 +73,11 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter, PointerExit, PointerClick
+        PointerEnter, PointerExit
     }
 
     /// <summary>Runs the entries that match each pointer event.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData>
         {
@@ -99,7 +99,6 @@ namespace UnityEngine.EventSystems
 
         public void OnPointerEnter(PointerEventData eventData) => Run(EventTriggerType.PointerEnter, eventData);
         public void OnPointerExit(PointerEventData eventData) => Run(EventTriggerType.PointerExit, eventData);
-        public void OnPointerClick(PointerEventData eventData) => Run(EventTriggerType.PointerClick, eventData);
     }
 }
 
