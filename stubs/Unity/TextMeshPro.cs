@@ -87,11 +87,9 @@ namespace TMPro
         public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)
         {
             var rect = (RectTransform)text.transform;
-            float left = rect.position.x - rect.sizeDelta.x * rect.pivot.x;
-            float bottom = rect.position.y - rect.sizeDelta.y * rect.pivot.y;
-            if (position.y < bottom || position.y > bottom + rect.sizeDelta.y)
+            if (!rect.Contains(position))
                 return -1;
-            int character = (int)System.Math.Floor(position.x - left);
+            int character = (int)System.Math.Floor(position.x - (rect.position.x - rect.sizeDelta.x * rect.pivot.x));
             var links = text.textInfo.linkInfo;
             for (int i = 0; i < links.Length; i++)
                 if (character >= links[i].first && character < links[i].first + links[i].length)

@@ -25,9 +25,14 @@ namespace SelbeRio.Interface.DRM.Code.V4.Activation
         public string packageName;
         public string fingerprint;
 
+        private static string pathIn(string folder)
+        {
+            return Path.Combine(Application.persistentDataPath, folder, FILE_NAME);
+        }
+
         public void Save(string folder)
         {
-            var path = Path.Combine(Application.persistentDataPath, folder, FILE_NAME);
+            var path = pathIn(folder);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, JsonUtility.ToJson(this));
         }
@@ -37,7 +42,7 @@ namespace SelbeRio.Interface.DRM.Code.V4.Activation
         /// </summary>
         public static ActivationRecord Load(string folder)
         {
-            var path = Path.Combine(Application.persistentDataPath, folder, FILE_NAME);
+            var path = pathIn(folder);
             return File.Exists(path) ? JsonUtility.FromJson<ActivationRecord>(File.ReadAllText(path)) : null;
         }
     }
