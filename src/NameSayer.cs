@@ -51,10 +51,8 @@ namespace SelbeRio.Interface
 
 				gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(entry);
 				gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(entry2);
-				// Indexes 0 and 1 hold the new entries only if the trigger list was empty
-				// beforehand.
-				gameObject.GetOrAddComponent<EventTrigger>().triggers[0].callback.AddListener(mouseEnter);
-				gameObject.GetOrAddComponent<EventTrigger>().triggers[1].callback.AddListener(mouseExit);
+				entry.callback.AddListener(mouseEnter);
+				entry2.callback.AddListener(mouseExit);
 			}
 		}
 

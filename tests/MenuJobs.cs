@@ -61,7 +61,9 @@ public class MenuJobs
         Assert.Contains("sfxVolume = 0.3", next[0]);
         Assert.Contains("voiceVolume = 0.4", next[0]);
         Assert.DoesNotContain("settingsCanvas", next[1]);
-        Assert.Contains("\"SFX_VOLUME\": \"0.3\"", File.ReadAllText(example.Path("Program/settings.json")));
+        var saved = File.ReadAllText(example.Path("Program/settings.json"));
+        Assert.Contains("\"SFX_VOLUME\": \"0.3\"", saved);
+        Assert.Contains("\"BACKGROUND_VOLUME\": \"0.126\"", saved);
     }
 
     [Fact]

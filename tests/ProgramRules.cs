@@ -189,6 +189,13 @@ public class ProgramRules : InProcess
         Host.Run(1.2f);
         Assert.Equal(new[] { MessageBox.MessageBoxButton.YES, MessageBox.MessageBoxButton.OK, MessageBox.MessageBoxButton.NO }, answers);
         Assert.Null(Host.Find("messageBox"));
+
+        box.Activate(MessageBox.MessageBoxType.YES_NO, "Da sau nu?");
+        box.MessageBoxButtonPressed += pressed => box.Activate(MessageBox.MessageBoxType.OK, "Sigur?");
+        Commands.Run("click messageYes");
+        Assert.NotNull(Host.Find("messageOk"));
+        Assert.Equal("Sigur?", box.textField.text);
+        Assert.False(MouseEventProccessor.Instance.captureEvents);
     }
 
     [Fact]

@@ -128,14 +128,14 @@ namespace SelbeRio.Interface.UI
             // The listener call and the hide wait one frame, so the click that closed the box is
             // not seen by the scene underneath.
             yield return 0;
+            // Mouse capture is restored and the box hidden before the listener runs, so a listener
+            // may show another message in this box.
+            SelbeRio.Events.MouseEventProccessor.Instance.captureEvents = true;
+            gameObject.SetActive(false);
             if (MessageBoxButtonPressed != null)
             {
                 MessageBoxButtonPressed(button);
             }
-            // Mouse capture is restored before hiding, undoing the change made when the box was
-            // shown.
-            SelbeRio.Events.MouseEventProccessor.Instance.captureEvents = true;
-            gameObject.SetActive(false);
         }
 
         /// <summary>

@@ -162,7 +162,11 @@ namespace SelbeRio.Interface.UI
                 QualitySettings.SetQualityLevel(Settings.QualityLevel);
             }
 
-            Settings.MobileVideoLoadMode = MobileVideoLoadModeSelector.CurrentOptionIndex;
+            if (MobileVideoLoadModeSelector.gameObject.activeSelf)
+            {
+                Settings.MobileVideoLoadMode = MobileVideoLoadModeSelector.CurrentOptionIndex;
+            }
+
             Settings.sfxVolume = SFXVolumeSlider.value;
             Settings.backgroundVolume = MusicVolumeSlider.value;
             Settings.voiceVolume = VoiceVolumeSlider.value;
@@ -177,7 +181,11 @@ namespace SelbeRio.Interface.UI
                 api = AndroidVideoAPI.EXO_PLAYER;
             }
             
-            Settings.AndroidVideoAPI = api;
+            if (AndroidVideoAPISelector.gameObject.activeSelf)
+            {
+                Settings.AndroidVideoAPI = api;
+            }
+
             if (VideoOptionsHolder.gameObject.activeSelf)
             {
 #if UNITY_STANDALONE_WIN
