@@ -68,7 +68,7 @@ namespace SelbeRio.Interface.Data
                 
                 // Stored as the enum name, not a number, so reordering the enum does not change
                 // saved choices. An unknown name makes Enum.Parse throw.
-                return (WindowsVideoAPI)Enum.Parse(typeof (WindowsVideoAPI), saveFile[SettingsType.WINDOWS_VIDEO_API.ToString()].Value);;
+                return (WindowsVideoAPI)Enum.Parse(typeof (WindowsVideoAPI), saveFile[SettingsType.WINDOWS_VIDEO_API.ToString()].Value);
             }
             set
             {
@@ -286,8 +286,7 @@ namespace SelbeRio.Interface.Data
         /// </summary>
         private SaveDataManager()
         {
-			bool new_save = false;
-			new_save = true;
+			bool new_save = true;
 			instance = this;
 
             var config = ProductConfig.getInstance();
