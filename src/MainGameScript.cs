@@ -30,8 +30,7 @@ namespace SelbeRio.Interface
 			// becomes "2game3", which yields 3. Without "game", [1] throws, and a non-numeric tail
 			// makes int.Parse throw.
 			string sceneNumbString = SceneManager.GetActiveScene().name;
-			var d = sceneNumbString.Replace("cap", "");
-			sceneNumbString = d.Split(new string[] { "game" }, StringSplitOptions.None)[1];
+			sceneNumbString = sceneNumbString.Replace("cap", "").Split(new string[] { "game" }, StringSplitOptions.None)[1];
 			var sceneNumb = int.Parse(sceneNumbString);
 
 			SoundManager.getInstance().StopAll();

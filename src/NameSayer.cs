@@ -41,13 +41,11 @@ namespace SelbeRio.Interface
 			{
 				EventTrigger.Entry entry = new EventTrigger.Entry();
 				entry.eventID = EventTriggerType.PointerEnter;
-				EventTrigger.TriggerEvent triggerEvent = new EventTrigger.TriggerEvent();
-				entry.callback = triggerEvent;
+				entry.callback = new EventTrigger.TriggerEvent();
 
 				EventTrigger.Entry entry2 = new EventTrigger.Entry();
 				entry2.eventID = EventTriggerType.PointerExit;
-				EventTrigger.TriggerEvent triggerEvent2 = new EventTrigger.TriggerEvent();
-				entry2.callback = triggerEvent2;
+				entry2.callback = new EventTrigger.TriggerEvent();
 
 				gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(entry);
 				gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(entry2);
@@ -77,7 +75,7 @@ namespace SelbeRio.Interface
 			{
 				// Any failure, such as no clip with this name, is swallowed and playingSound keeps
 				// its previous value.
-				playingSound = sManager.Play(sManager.getLayerByName("VOICE").getSoundByName((name)));
+				playingSound = sManager.Play(sManager.getLayerByName("VOICE").getSoundByName(name));
 			}
 			catch
 			{
