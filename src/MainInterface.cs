@@ -199,8 +199,7 @@ namespace SelbeRio.Interface
 
 		private void doAutoPlay(GameObject target, MouseEventType type)
 		{
-			if (type == SelbeRio.Events.MouseEventType.CLICK && Navigation.Navigator.getInstance().sceneToLoad == "" 
-				)
+			if (type == SelbeRio.Events.MouseEventType.CLICK && Navigation.Navigator.getInstance().sceneToLoad == "")
 			{
 				// Without the full version, autoplay always restarts from chapter 0, action 0.
 				if(!Data.SaveDataManager.getInstance().OwnsFullVersion && SelbeRio.Interface.InterfacePlayList.ActionList.currentChapterIndex != 0)
